@@ -5,7 +5,7 @@ using Debug = UnityEngine.Debug;
 
 public static class Logger
 {
-    static private System.Nullable<int> ManagedThreadId;
+    static private int? ManagedThreadId;
 
     static private bool warned;
 
