@@ -61,16 +61,13 @@ public static class Logger
         bool isMainThreadCalled = isMainThread();
 
         return string.Format(" (at {0}.{1}():{2} frame={3} deltaTime={4:f5})",
-                             new object[]
-                    {
-                        caller.GetMethod().DeclaringType.Name,
-                        caller.GetMethod().Name,
-                        caller.GetFileLineNumber(),
-                        isMainThreadCalled ? Time.frameCount : -1,
-                        isMainThreadCalled
-                            ? Time.deltaTime
-                            : -1
-                    });
+                             caller.GetMethod().DeclaringType.Name,
+                             caller.GetMethod().Name,
+                             caller.GetFileLineNumber(),
+                             isMainThreadCalled ? Time.frameCount : -1,
+                             isMainThreadCalled
+                                 ? Time.deltaTime
+                                 : -1);
     }
 
     static private bool enabled_ = true;
